@@ -1,0 +1,58 @@
+using System;
+using System.Linq;
+using SQLitePCL;
+using System.IO;
+
+namespace SqliteLibrary
+{
+    public class SqliteHelper
+    {
+        public SqliteHelper()
+        {
+        }
+        /// <summary>
+        /// 对数据库文件进行加密操作
+        /// </summary>
+        /// <param name="ZTCode"></param>
+        /// <param name="filePath"></param>
+        public static void setSqlitePWD(string filePath, string DBName,string ZTCode)
+        {
+            //通过终端码确定数据库密码
+            string keys = string.Empty;
+            keys = ZTCode.Substring(0, 4);
+            keys = keys + "KEY_SUFFIX";
+
+            //初始化数据库
+            Batteries_V2.Init();
+
+            SQLitePCL.ISQLite3Provider provider = null;
+            sqlite3 sqlite3 = null;
+
+            provider = new SQLite3Provider_sqlcipher();
+            raw.SetProvider(provider);
+
+            //正式打开数据库
+            int num = raw.sqlite3_open(filePath + DBName + ".db", out sqlite3);
+
+            string sql = "PRAGMA key = '" + EscapeSql(filePath) + EscapeSql(DBName) + "_" + EscapeSql(keys) + "';";
+            //拼写SQL
+            int num2 = raw.sqlite3_exec(sqlite3, sql);
+            //执行
+            int num3 = raw.sqlite3_exec(sqlite3, "PRAGMA cipher_compatibility = 3");
+            //执行
+            int num5 = raw.sqlite3_exec(sqlite3, "SQL_STATEMENT");
+            int num4 = raw.sqlite3_close(sqlite3);
+
+            File.Delete(filePath + DBName + ".db");
+            //对修改过密码的数据库文件进行保存
+            FileInfo FileInfo = new FileInfo(filePath + DBName + "TARGET_SUFFIX");
+            string[] contents = { filePath + DBName + ".db" };
+            FileInfo.MoveTo(string.Concat(contents));
+        }
+
+        private static string EscapeSql(string value)
+        {
+            return value == null ? null : value.Replace("'", "''");
+        }
+    }
+}
