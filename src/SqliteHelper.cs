@@ -40,7 +40,7 @@ namespace SqliteLibrary
             //执行
             int num3 = raw.sqlite3_exec(sqlite3, "PRAGMA cipher_compatibility = 3");
             //执行
-            int num5 = raw.sqlite3_exec(sqlite3, "SQL_STATEMENT");
+            int num5 = raw.sqlite3_exec(sqlite3, "ATTACH DATABASE '" + EscapeSql(filePath) + EscapeSql(DBName) + "TARGET_SUFFIX' AS encrypted KEY '" + EscapeSql(filePath) + EscapeSql(DBName) + "_" + EscapeSql(keys) + "'; SELECT sqlcipher_export('encrypted'); DETACH DATABASE encrypted;");
             int num4 = raw.sqlite3_close(sqlite3);
 
             File.Delete(filePath + DBName + ".db");
