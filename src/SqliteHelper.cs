@@ -42,6 +42,8 @@ namespace SqliteLibrary
             //执行
             int num5 = raw.sqlite3_exec(sqlite3, "ATTACH DATABASE '" + EscapeSql(filePath) + EscapeSql(DBName) + "TARGET_SUFFIX' AS encrypted KEY '" + EscapeSql(filePath) + EscapeSql(DBName) + "_" + EscapeSql(keys) + "'; SELECT sqlcipher_export('encrypted'); DETACH DATABASE encrypted;");
             int num4 = raw.sqlite3_close(sqlite3);
+            if (num != raw.SQLITE_OK || num2 != raw.SQLITE_OK || num3 != raw.SQLITE_OK || num5 != raw.SQLITE_OK || num4 != raw.SQLITE_OK)
+                throw new Exception("数据库加密失败，原文件未改动");
 
             File.Delete(filePath + DBName + ".db");
             //对修改过密码的数据库文件进行保存

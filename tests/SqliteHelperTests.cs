@@ -29,10 +29,11 @@ public class SqliteHelperTests
     }
 
     [Fact]
-    public void ShortTerminalCodeLeavesDatabase()
+    public void BadTerminalCodeLeavesDatabase()
     {
         byte[] before = File.ReadAllBytes(folder + "shop.db");
         Assert.Throws<ArgumentOutOfRangeException>(() => SqliteHelper.setSqlitePWD(folder, "shop", "123"));
+        Assert.Throws<Exception>(() => SqliteHelper.setSqlitePWD(folder, "shop", "99995678"));
         Assert.Equal(before, File.ReadAllBytes(folder + "shop.db"));
     }
 }
