@@ -26,30 +26,30 @@ namespace SqliteLibrary
             Batteries_V2.Init();
 
             SQLitePCL.ISQLite3Provider provider = null;
-            sqlite3 sqlite3 = null;
+            sqlite3 db = null;
 
             provider = new SQLite3Provider_sqlcipher();
             raw.SetProvider(provider);
 
             //正式打开数据库
-            int num = raw.sqlite3_open(filePath + DBName + ".db", out sqlite3);
+            int openResult = raw.sqlite3_open(filePath + DBName + ".db", out db);
 
             string sql = "PRAGMA key = '" + EscapeSql(filePath) + EscapeSql(DBName) + "_" + EscapeSql(keys) + "';";
             //拼写SQL
-            int num2 = raw.sqlite3_exec(sqlite3, sql);
+            int keyResult = raw.sqlite3_exec(db, sql);
             //执行
-            int num3 = raw.sqlite3_exec(sqlite3, "PRAGMA cipher_compatibility = 3");
+            int compatibilityResult = raw.sqlite3_exec(db, "PRAGMA cipher_compatibility = 3");
             //执行
-            int num5 = raw.sqlite3_exec(sqlite3, "ATTACH DATABASE '" + EscapeSql(filePath) + EscapeSql(DBName) + "TARGET_SUFFIX' AS encrypted KEY '" + EscapeSql(filePath) + EscapeSql(DBName) + "_" + EscapeSql(keys) + "'; SELECT sqlcipher_export('encrypted'); DETACH DATABASE encrypted;");
-            int num4 = raw.sqlite3_close(sqlite3);
-            if (num != raw.SQLITE_OK || num2 != raw.SQLITE_OK || num3 != raw.SQLITE_OK || num5 != raw.SQLITE_OK || num4 != raw.SQLITE_OK)
+            int exportResult = raw.sqlite3_exec(db, "ATTACH DATABASE '" + EscapeSql(filePath) + EscapeSql(DBName) + "TARGET_SUFFIX' AS encrypted KEY '" + EscapeSql(filePath) + EscapeSql(DBName) + "_" + EscapeSql(keys) + "'; SELECT sqlcipher_export('encrypted'); DETACH DATABASE encrypted;");
+            int closeResult = raw.sqlite3_close(db);
+            if (openResult != raw.SQLITE_OK || keyResult != raw.SQLITE_OK || compatibilityResult != raw.SQLITE_OK || exportResult != raw.SQLITE_OK || closeResult != raw.SQLITE_OK)
                 throw new Exception("数据库加密失败，原文件未改动");
 
             File.Delete(filePath + DBName + ".db");
             //对修改过密码的数据库文件进行保存
-            FileInfo FileInfo = new FileInfo(filePath + DBName + "TARGET_SUFFIX");
+            FileInfo target = new FileInfo(filePath + DBName + "TARGET_SUFFIX");
             string[] contents = { filePath + DBName + ".db" };
-            FileInfo.MoveTo(string.Concat(contents));
+            target.MoveTo(string.Concat(contents));
         }
 
         private static string EscapeSql(string value)
