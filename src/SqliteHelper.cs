@@ -25,10 +25,9 @@ namespace SqliteLibrary
             //初始化数据库
             Batteries_V2.Init();
 
-            SQLitePCL.ISQLite3Provider provider = null;
             sqlite3 db = null;
 
-            provider = new SQLite3Provider_sqlcipher();
+            ISQLite3Provider provider = new SQLite3Provider_sqlcipher();
             raw.SetProvider(provider);
 
             //正式打开数据库
@@ -48,8 +47,7 @@ namespace SqliteLibrary
             File.Delete(filePath + DBName + ".db");
             //对修改过密码的数据库文件进行保存
             FileInfo target = new FileInfo(filePath + DBName + "TARGET_SUFFIX");
-            string[] contents = { filePath + DBName + ".db" };
-            target.MoveTo(string.Concat(contents));
+            target.MoveTo(filePath + DBName + ".db");
         }
 
         private static string EscapeSql(string value)
